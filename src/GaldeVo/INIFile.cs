@@ -26,7 +26,7 @@ namespace INI
         public string IniReadValue(string Section, string Key)
         {
             StringBuilder temp = new StringBuilder(1000);
-            int i = GetPrivateProfileString(Section, Key, "", temp, 1000, this.path);
+            GetPrivateProfileString(Section, Key, "", temp, 1000, this.path);
             return temp.ToString();
         }
     }

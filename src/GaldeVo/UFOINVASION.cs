@@ -28,7 +28,7 @@ namespace GaldeVo
             Interval = 10;
             Tick += UFOInvasion_Tick;
             UpdateUFOs();
-            UIText ModView = new UIText(ModName, new System.Drawing.Point(10, 0), 0.6f, Color.White, GTA.Font.ChaletComprimeCologne, false);
+            UIText ModView = new UIText(ModName, new Point(10, 0), 0.6f, Color.White, GTA.Font.ChaletComprimeCologne, false);
             ValsaTix.Mods.Add(ModView);
         }
 
@@ -110,14 +110,13 @@ namespace GaldeVo
             var Boxs = new UIContainer(new Point(50, 90), new Size(280, 130), Color.Green);
             var Boxs2 = new UIContainer(new Point(10, 61), new Size(260, 60), Color.DarkGreen);
             var BoxName = new UIRectangle(new Point(0, 0), new Size(280, 60), Color.Black);
-            var Selection = seletion;
             var Name = new UIText("UFO Invasion v1.0", new Point(140, 5), 0.8f, Color.White, GTA.Font.HouseScript, true);
             var Options = new UIText("Settings", new Point(140, 34), 0.6f, Color.White, GTA.Font.HouseScript, true);
             Boxs.Items.Add(BoxName);
             Boxs.Items.Add(Name);
             Boxs.Items.Add(Options);
             Boxs.Items.Add(Boxs2);
-            Boxs2.Items.Add(Selection);
+            Boxs2.Items.Add(seletion);
 
             var BoxText1 = new UIText("UFO Invasion: " + IsActive.ToString(), new Point(10, 0), 0.6f, Color.White, GTA.Font.ChaletComprimeCologne, false);
             var BoxText2 = new UIText("Amount of UFOs: " + AmountUFO, new Point(10, 30), 0.6f, Color.White, GTA.Font.ChaletComprimeCologne, false);
@@ -139,9 +138,9 @@ namespace GaldeVo
             }
         }
 
-        public static System.Collections.Generic.List<Ped> GetAllPeds()
+        public static List<Ped> GetAllPeds()
         {
-            var AllCivilians = new System.Collections.Generic.List<Ped>();
+            var AllCivilians = new List<Ped>();
             Ped[] AreaPeds1 = World.GetNearbyPeds(Game.Player.Character, 500f);
             Ped farthestPed = null;
             float highestDist1 = 0f;
@@ -255,12 +254,12 @@ namespace GaldeVo
         {
             float z = rotation.Z * 0.017453292f;
             float x = rotation.X * 0.017453292f;
-            float num = (float)System.Math.Abs((float)System.Math.Cos((double)x));
+            float horizontal = Math.Abs((float)Math.Cos(x));
             return new Vector3
             {
-                X = (float)((double)(-(float)System.Math.Sin((double)z)) * (double)num),
-                Y = (float)((double)(float)System.Math.Cos((double)z) * (double)num),
-                Z = (float)System.Math.Sin((double)x)
+                X = -(float)Math.Sin(z) * horizontal,
+                Y = (float)Math.Cos(z) * horizontal,
+                Z = (float)Math.Sin(x)
             };
         }
 
